@@ -89,9 +89,10 @@ public class CompAi : MonoBehaviour {
 			}
 
 			while(!diambil && x<serilistgarukant.Count) {
+				bool masuk = false;
+				buangGaruk.Clear ();
 				for (int i = 0; i < Manager2.Instance.buangan.m_Cards.Count; i++) {
 					
-					bool masuk = false;
 					if (Manager2.Instance.buangan.m_Cards [i].Value () == serilistgarukant [x]) {
 						masuk = true;
 						buanganStart = i;
@@ -443,6 +444,7 @@ public class CompAi : MonoBehaviour {
 
 			buanganStart = 0;
 			while (!diambil && x < Manager2.Instance.buangan.m_Cards.Count) {
+				buangGaruk.Clear ();
 				for (int i = 0; i < listPrior1.Count; i++) {
 					if (Manager2.Instance.buangan.m_Cards [x].Definition.Symbol == listPrior1 [i].Definition.Symbol) {
 						if (Manager2.Instance.buangan.m_Cards [x].Value () == listPrior1 [i].Value () + 1 || Manager2.Instance.buangan.m_Cards [x].Value () == listPrior1 [i].Value () - 1) {
@@ -854,7 +856,8 @@ public class CompAi : MonoBehaviour {
 		}
 
 		CheckOwnCard ();
-		BuangKartu ();
+		if (player.m_Cards.Count > 0)
+			BuangKartu ();
 		buangGaruk.Clear ();
 	}
 

@@ -64,7 +64,7 @@ public class Buangan : Hand {
 		return new Vector3 (x, y, z);
 	}
 
-	private static int Value(Card2 c)
+	public static int Value(Card2 c)
 	{
 		if(c != null)
 		{
