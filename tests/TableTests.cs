@@ -39,6 +39,14 @@ public static class Scene
 		}
 	}
 
+	// The human's first turn: draw from the deck, discard the card onto the empty pile; the computer seats play.
+	public static void FirstTurn(Table table, string discard)
+	{
+		table.Command("show");
+		table.Command("click Deck");
+		table.Command("drag " + discard + " Buangan");
+	}
+
 	public static void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)
@@ -134,9 +142,7 @@ public class RemiJobTests
 	public void ComputerSeatsPlayTheirTurnsAndGiveTheTurnBack()
 	{
 		Table table = new Table(true, 1);
-		table.Command("show");
-		table.Command("click Deck");
-		table.Command("drag KH Buangan");
+		Scene.FirstTurn(table, "KH");
 
 		// seats 1 and 2 draw and discard; seat 3 scoops KH onto its JH QH and discards
 		Assert.Equal(0, Manager2.Instance.activeId);
@@ -154,9 +160,7 @@ public class RemiJobTests
 	{
 		Table table = new Table(true, 3);
 		Scene.DealTo(0, "5H", "6H", "7H", "8H");
-		table.Command("show");
-		table.Command("click Deck");
-		table.Command("drag 7H Buangan");
+		Scene.FirstTurn(table, "7H");
 		int handBefore = Scene.Seat(0).m_Cards.Count;
 		int pileBefore = Manager2.Instance.buangan.m_Cards.Count;
 		Assert.Equal("7H", Manager2.Instance.buangan.m_Cards[0].name);
@@ -202,9 +206,9 @@ public class RemiJobTests
 	[Fact]
 	public void OnceTheDeckIsEmptyDrawingTakesThePilesTop()
 	{
-		Table table = new Table(true, 1);
+		Table table = new Table(true, 2);
 		table.Command("show");
-		while (Manager2.Instance.Deck.GetDeckCount() > 0)
+		while (Manager2.Instance.Deck.GetDeckCount() > 0 && !GameState.IsGaemOver)
 		{
 			table.Command("click Deck");
 			List<Card2> pile = Manager2.Instance.buangan.m_Cards;
@@ -212,6 +216,12 @@ public class RemiJobTests
 		}
 		Assert.True(GameState.IsEmptyDeck);
 		Card2 top = Manager2.Instance.buangan.m_Cards.Last();
+		// the computer seats' scoops leave every card in one place only
+		List<Card2> everywhere = new List<Card2>(Manager2.Instance.buangan.m_Cards);
+		for (int i = 0; i < 4; i++)
+			everywhere.AddRange(Scene.Seat(i).m_Cards.Concat(GameObject.Find("Garuk" + i).GetComponent<GarukBuangan>().listGarukBuangan));
+		Assert.Equal(52, everywhere.Distinct().Count());
+		Assert.Equal(52, everywhere.Count);
 
 		Assert.Contains("BuanganButton shown", table.Command("click BuanganButton"));
 		Assert.Equal(top, Scene.Seat(0).m_Cards.Last());
@@ -231,9 +241,7 @@ public class RemiJobTests
 		Console.SetError(errors);
 		try
 		{
-			table.Command("show");
-			table.Command("click Deck");
-			table.Command("drag 7H Buangan");
+			Scene.FirstTurn(table, "7H");
 		}
 		finally
 		{
@@ -308,9 +316,7 @@ public class RemiRuleTests
 	{
 		Table table = new Table(true, 3);
 		Scene.DealTo(0, "5H", "6H", "5C", "7H");
-		table.Command("show");
-		table.Command("click Deck");
-		table.Command("drag 7H Buangan");
+		Scene.FirstTurn(table, "7H");
 		List<Card2> selected = Scene.Seat(0).humanComponent.listBeforeGaruk;
 
 		table.Command("click GarukButton");
@@ -336,9 +342,7 @@ public class RemiRuleTests
 		Table table = new Table(true, 1);
 		Scene.DealTo(0, "7H");
 		Scene.DealTo(1, "5H", "6H", "2C", "9D", "JS", "KC", "3D");
-		table.Command("show");
-		table.Command("click Deck");
-		table.Command("drag 7H Buangan");
+		Scene.FirstTurn(table, "7H");
 
 		Assert.Equal(new[] { "5H", "6H", "7H" }, Scene.Names(GameObject.Find("Garuk1").GetComponent<GarukBuangan>().listGarukBuangan));
 		Assert.True(Scene.Seat(1).IsHaveSeri);
