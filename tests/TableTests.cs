@@ -153,6 +153,8 @@ public class RemiJobTests
 		Assert.NotNull(Scene.Card("2C").GetComponent<CardMoveBuangan2>());
 		Assert.Equal(new[] { "JH", "QH", "KH" }, Scene.Names(GameObject.Find("Garuk3").GetComponent<GarukBuangan>().listGarukBuangan));
 		Assert.Equal(new[] { 7, 7, 7, 6 }, Manager2.Instance.players.Select(p => p.m_Cards.Count));
+		// a card scooped right after its discard does not keep the pile's mouse handler
+		Assert.All(Manager2.Instance.players.SelectMany(p => p.m_Cards), c => Assert.Null(c.GetComponent<CardMoveBuangan2>()));
 	}
 
 	[Fact]
