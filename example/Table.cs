@@ -161,32 +161,38 @@ public class Table
 		if (words.Length == 1 && words[0] == "show")
 			return null;
 		if (words.Length < 2 || (words[0] != "click" && words[0] != "drag"))
-			return "commands: click NAME | drag NAME X Y | drag NAME OTHER | show";
+			return "commands: click NAME | drag NAME X Y [X Y ...] | drag NAME OTHER | show";
 		GameObject go = GameObject.Find(words[1]);
 		if (go == null)
 			return "no active object named " + words[1];
 		if (go.GetComponent<Collider>() == null)
 			return words[1] + " has no collider: it takes no mouse";
 
-		Vector3 from = go.transform.position;
-		Vector3 to = from;
+		List<Vector3> path = new List<Vector3> { go.transform.position };
 		float x, y;
-		if (words[0] == "drag" && words.Length == 4 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
-			to = new Vector3(x, y, from.z);
-		else if (words[0] == "drag" && words.Length == 3 && GameObject.Find(words[2]) != null)
-			to = GameObject.Find(words[2]).transform.position;
-		else if (words[0] == "drag")
-			return "drag takes X Y or the name of an active object";
+		for (int w = 2; words[0] == "drag" && w + 1 < words.Length && words.Length % 2 == 0; w += 2)
+		{
+			if (!float.TryParse(words[w], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(words[w + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+				return "drag takes X Y (more X Y to drag on) or the name of an active object";
+			path.Add(new Vector3(x, y, path[0].z));
+		}
+		if (words[0] == "drag" && words.Length == 3 && GameObject.Find(words[2]) != null)
+			path.Add(GameObject.Find(words[2]).transform.position);
+		else if (words[0] == "drag" && path.Count == 1)
+			return "drag takes X Y (more X Y to drag on) or the name of an active object";
+		else if (words[0] == "click")
+			path.Add(path[0]);
 
-		Input.mousePosition = from;
+		Input.mousePosition = path[0];
 		go.SendMessage("OnMouseDown");
 		int steps = words[0] == "drag" ? 10 : 1;
-		for (int i = 1; i <= steps; i++)
-		{
-			SceneLoop.Frame(FrameTime);
-			Input.mousePosition = Vector3.Lerp(from, to, (float)i / steps);
-			go.SendMessage("OnMouseDrag");
-		}
+		for (int leg = 1; leg < path.Count; leg++)
+			for (int i = 1; i <= steps; i++)
+			{
+				SceneLoop.Frame(FrameTime);
+				Input.mousePosition = Vector3.Lerp(path[leg - 1], path[leg], (float)i / steps);
+				go.SendMessage("OnMouseDrag");
+			}
 		go.SendMessage("OnMouseUp");
 		return null;
 	}

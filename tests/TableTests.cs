@@ -410,6 +410,8 @@ public class CangkulJobTests
 		start = Scene.Card("10H").transform.position;
 		table.Command("drag 10H -1.4 -7");
 		Assert.Equal(start, Scene.Card("10H").transform.position);
+		table.Command("drag 10H -1.4 -3 -1.4 -7");
+		Assert.Equal(start, Scene.Card("10H").transform.position);
 		table.Command("drag 10H -1.4 -4");
 		Assert.Equal(new[] { "9H", "10H" }, Scene.Names(Manager().pile.m_Cards));
 		Assert.Contains(Scene.Card("3D"), hand);

@@ -89,10 +89,7 @@ public class CardMoveControl : MonoBehaviour {
 			
 			cursorDistanceY = transform.position.y - onMouseDownPos.y;
 			
-			if(cursorDistanceY > 3.5f)
-			{
-				isBuang = true;
-			}
+			isBuang = cursorDistanceY > 3.5f;
 
 		}
 	}
