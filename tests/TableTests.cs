@@ -336,6 +336,17 @@ public class RemiRuleTests
 		table.Command("click 5C");
 		Assert.Equal(new[] { "5H", "5C" }, Scene.Names(selected));
 		Assert.True(Scene.Seat(0).pararelGarukMode);
+
+		// a second pile card above the first continues the run (seat 1 draws 5C and discards 8H, its one loose card)
+		table = new Table(true, 1);
+		Scene.DealTo(0, "5H", "6H", "7H");
+		Scene.DealTo(1, "2C", "3C", "4C", "9D", "10D", "JD", "8H", "5C");
+		Scene.FirstTurn(table, "7H");
+		Assert.Equal(new[] { "7H", "8H" }, Scene.Names(Manager2.Instance.buangan.m_Cards.GetRange(0, 2)));
+		table.Command("click GarukButton");
+		foreach (string name in new[] { "5H", "6H", "7H", "8H" })
+			table.Command("click " + name);
+		Assert.Equal(new[] { "5H", "6H", "7H", "8H" }, Scene.Names(Scene.Seat(0).humanComponent.listBeforeGaruk));
 	}
 
 	[Fact]
@@ -350,6 +361,19 @@ public class RemiRuleTests
 		Assert.True(Scene.Seat(1).IsHaveSeri);
 		Assert.Equal(4, Scene.Seat(1).m_Cards.Count);
 		Assert.Equal(0, Manager2.Instance.activeId);
+
+		// 6H and 8H both continue 7H: the seat takes 7H once, not the pile card below it too (a short deck lets it keep two cards)
+		table = new Table(true, 1);
+		Scene.DealTo(0, "7H", "2C");
+		Scene.DealTo(1, "5H", "6H", "8H", "9H");
+		Manager2.Instance.Deck.m_Cards.RemoveRange(0, 14);
+		Scene.FirstTurn(table, "2C");
+		Card2 below = Manager2.Instance.buangan.m_Cards.Last();
+		table.Command("click Deck");
+		table.Command("drag 7H " + below.name);
+		Assert.Equal(new[] { "5H", "6H", "7H", "8H", "9H" }, Scene.Names(GameObject.Find("Garuk1").GetComponent<GarukBuangan>().listGarukBuangan));
+		Assert.Contains(below, Manager2.Instance.buangan.m_Cards);
+		Assert.Equal(2, Scene.Seat(1).m_Cards.Count);
 	}
 }
 

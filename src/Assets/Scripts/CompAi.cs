@@ -461,6 +461,7 @@ public class CompAi : MonoBehaviour {
 									temp.Add (Manager2.Instance.buangan.m_Cards [j]);
 								}
 							}
+							break;
 						}
 					}
 				}

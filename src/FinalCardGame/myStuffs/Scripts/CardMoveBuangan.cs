@@ -116,7 +116,7 @@ public class CardMoveBuangan2 : MonoBehaviour {
 					}
 				}
 
-				if(idx > Manager2.Instance.players[Manager2.Instance.activeId].humanComponent.smallestMoveBuanganId)
+				if(idx > Manager2.Instance.buangan.m_Cards.Count - Manager2.Instance.players[Manager2.Instance.activeId].humanComponent.smallestMoveBuanganId)
 				{
 					if(!Manager2.Instance.players[Manager2.Instance.activeId].pararelGarukMode)
 					{
