@@ -200,7 +200,7 @@ public class Table
 	public string Settle()
 	{
 		float waited = 0;
-		while (SceneLoop.CoroutinesPending || (IsRemi && !HumanToPlay() && !GameState.IsGaemOver))
+		while (SceneLoop.CoroutinesPending || (IsRemi && !HumanToPlay() && !GameState.IsGameOver))
 		{
 			if (waited > 600)
 				return "stalled\n";

@@ -210,7 +210,7 @@ public class RemiJobTests
 	{
 		Table table = new Table(true, 2);
 		table.Command("show");
-		while (Manager2.Instance.Deck.GetDeckCount() > 0 && !GameState.IsGaemOver)
+		while (Manager2.Instance.Deck.GetDeckCount() > 0 && !GameState.IsGameOver)
 		{
 			table.Command("click Deck");
 			List<Card2> pile = Manager2.Instance.buangan.m_Cards;
@@ -251,7 +251,7 @@ public class RemiJobTests
 		}
 
 		Assert.DoesNotContain("Error", errors.ToString());
-		Assert.True(GameState.IsGaemOver);
+		Assert.True(GameState.IsGameOver);
 		Assert.Empty(Scene.Seat(1).m_Cards);
 		Assert.Equal(8, GameObject.Find("Garuk1").GetComponent<GarukBuangan>().listGarukBuangan.Count);
 		Assert.Equal(1, Manager2.Instance.activeId);

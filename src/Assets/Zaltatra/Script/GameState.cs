@@ -45,7 +45,7 @@ public class GameState
         get { return IsState(States.emptyDeck); }
     }
 
-    static public bool IsGaemOver
+    static public bool IsGameOver
     {
         get { return IsState(States.gameOver); }
     }

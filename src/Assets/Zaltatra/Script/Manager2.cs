@@ -72,7 +72,7 @@ public class Manager2 : MonoBehaviour
 	public void SetNextPlayer()
 	{
 		SetTurn(false);
-		if (GameState.IsGaemOver)
+		if (GameState.IsGameOver)
 			return;
 
 		activeId = (activeId + 1) % players.Length;
