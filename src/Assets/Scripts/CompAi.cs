@@ -20,7 +20,7 @@ public class CompAi : MonoBehaviour {
 
 	private int n_listGaruk;
 
-	private List<Card2> exludeList;
+	private List<Card2> excludeList;
 
 
 
@@ -29,7 +29,7 @@ public class CompAi : MonoBehaviour {
 		listPrior1 = new List<Card2> ();
 		listPrior2 = new List<Card2> ();
 		buangGaruk = new List<Card2> ();
-		exludeList = new List<Card2> ();
+		excludeList = new List<Card2> ();
 
 		n_listGaruk = 0;
 	}
@@ -71,7 +71,7 @@ public class CompAi : MonoBehaviour {
 		List<Card2> allTemp = new List<Card2> ();
 		int buanganStart = 0;
 		bool diambil = false;
-		List<int> serilistgarukant = new List<int>();
+		List<int> listPrior2Values = new List<int>();
 
 		buanganStart = 0;
 
@@ -83,17 +83,17 @@ public class CompAi : MonoBehaviour {
 
 			buanganStart = 0;
 			for (int y = 0; y < listPrior2.Count; y++) {
-				if (!serilistgarukant.Contains (listPrior2 [y].Value ())) {
-					serilistgarukant.Add (listPrior2 [y].Value ());;
+				if (!listPrior2Values.Contains (listPrior2 [y].Value ())) {
+					listPrior2Values.Add (listPrior2 [y].Value ());
 				}
 			}
 
-			while(!diambil && x<serilistgarukant.Count) {
+			while(!diambil && x<listPrior2Values.Count) {
 				bool masuk = false;
 				buangGaruk.Clear ();
 				for (int i = 0; i < Manager2.Instance.buangan.m_Cards.Count; i++) {
 					
-					if (Manager2.Instance.buangan.m_Cards [i].Value () == serilistgarukant [x]) {
+					if (Manager2.Instance.buangan.m_Cards [i].Value () == listPrior2Values [x]) {
 						masuk = true;
 						buanganStart = i;
 					}
