@@ -28,18 +28,18 @@ public class GarukBuangan : MonoBehaviour
 
         if (player._playerId == 1)
         {
-            _y = gameObject.transform.position.y + ((listGarukBuangan.Count) * -0.4f);
-            _z = gameObject.transform.position.z +- (listGarukBuangan.Count * 0.1f);
+            _y = gameObject.transform.position.y + listGarukBuangan.Count * -0.4f;
+            _z = gameObject.transform.position.z - listGarukBuangan.Count * 0.1f;
         }
         else if (player._playerId == 2 || player._playerId == 0)
         {
-            _x = gameObject.transform.position.x + ((listGarukBuangan.Count) * 0.4f);
-            _z = gameObject.transform.position.z + -(listGarukBuangan.Count * 0.1f);
+            _x = gameObject.transform.position.x + listGarukBuangan.Count * 0.4f;
+            _z = gameObject.transform.position.z - listGarukBuangan.Count * 0.1f;
         }
         else if (player._playerId == 3)
         {
-            _y = gameObject.transform.position.y + ((listGarukBuangan.Count) * -0.4f);
-            _z = gameObject.transform.position.z + +-(listGarukBuangan.Count * 0.1f);
+            _y = gameObject.transform.position.y + listGarukBuangan.Count * -0.4f;
+            _z = gameObject.transform.position.z - listGarukBuangan.Count * 0.1f;
         }
         
 
