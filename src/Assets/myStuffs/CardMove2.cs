@@ -100,10 +100,10 @@ public class CardMove2 : MonoBehaviour {
 			distTemp = (onMouseDownPos.x - (v3Pos.x + v3Offset.x));
 			if(distTemp <= (-0.6f))
 			{
-				v3Pos.z = (onMouseDownPos.z + (((Mathf.Floor(distTemp/0.6f)) * 0.1f)) + 0.05f);
+				v3Pos.z = onMouseDownPos.z + Mathf.Floor(distTemp/0.6f) * 0.1f + 0.05f;
 			}else if(distTemp >= 0.6f)
 			{
-				v3Pos.z = (onMouseDownPos.z + (((Mathf.Floor(distTemp/0.6f)) * 0.1f)) + 0.05f);
+				v3Pos.z = onMouseDownPos.z + Mathf.Floor(distTemp/0.6f) * 0.1f + 0.05f;
 			}else
 			{
 				v3Pos.z = onMouseDownPos.z;
